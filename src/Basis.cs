@@ -641,9 +641,8 @@ namespace DBConsoleSQLite
 
                 }
 
-                // The value is stored with the DWORD kind, a 32-bit registry value, although the
-                // parameter is 64-bit.
-                hkey.SetValue(KeyName, Value, Microsoft.Win32.RegistryValueKind.DWord);
+                // Stored with the QWORD kind, a 64-bit registry value like the parameter.
+                hkey.SetValue(KeyName, Value, Microsoft.Win32.RegistryValueKind.QWord);
 
 
                 return true;
@@ -763,9 +762,8 @@ namespace DBConsoleSQLite
          */
         public static bool tryDecimalPosNeg(string error, TextBox tItem, out decimal deci)
         {
-            // There is no lower bound here, but with these number styles a leading minus sign
-            // still fails parsing.
-            if (!decimal.TryParse(tItem.Text.Trim().Replace(',', '.'), System.Globalization.NumberStyles.AllowDecimalPoint, System.Globalization.CultureInfo.InvariantCulture, out deci))
+            // There is no lower bound here, and a leading sign is allowed.
+            if (!decimal.TryParse(tItem.Text.Trim().Replace(',', '.'), System.Globalization.NumberStyles.AllowDecimalPoint | System.Globalization.NumberStyles.AllowLeadingSign, System.Globalization.CultureInfo.InvariantCulture, out deci))
             {
                 ErrorMsg(error, "Hinweis");
                 tItem.Focus();

@@ -77,6 +77,8 @@ namespace DBConsoleSQLite
                 SQLiteConnection connection = CreateConnection(filename);
                 if (connection != null)
                 {
+                    // Opening creates the new, empty database file.
+                    connection.Open();
                     connection.Close();
                     return true;
                 }
