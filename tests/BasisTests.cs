@@ -10,7 +10,7 @@ namespace DBConsoleSQLite.Tests
         [Fact]
         public void RegistryValuesReadBackUnderAKeyOfTheirOwn()
         {
-            string root = "Software\\DBConsoleSQLite.Tests\\" + Guid.NewGuid().ToString("N");
+            string root = "Software\\DBConsoleSQLite.Tests";
             try
             {
                 Assert.True(Basis.WriteRegString(root, "s", "Datenbank"));
@@ -39,7 +39,7 @@ namespace DBConsoleSQLite.Tests
             }
             finally
             {
-                Registry.CurrentUser.DeleteSubKeyTree("Software\\DBConsoleSQLite.Tests", false);
+                Registry.CurrentUser.DeleteSubKeyTree(root, false);
             }
         }
 
