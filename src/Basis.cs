@@ -424,7 +424,7 @@ namespace DBConsoleSQLite
             String sResult;
             try
             {
-                Microsoft.Win32.RegistryKey hkey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(root);
+                using Microsoft.Win32.RegistryKey hkey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(root);
 
                 if (hkey == null)
                 {
@@ -452,7 +452,7 @@ namespace DBConsoleSQLite
             long dwRegResult;
             try
             {
-                Microsoft.Win32.RegistryKey hkey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(root);
+                using Microsoft.Win32.RegistryKey hkey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(root);
 
                 if (hkey == null)
                 {
@@ -483,7 +483,7 @@ namespace DBConsoleSQLite
             int dwRegResult;
             try
             {
-                Microsoft.Win32.RegistryKey hkey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(root);
+                using Microsoft.Win32.RegistryKey hkey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(root);
 
                 if (hkey == null)
                 {
@@ -515,7 +515,7 @@ namespace DBConsoleSQLite
             UInt64 dwRegResult = 0;
             try
             {
-                Microsoft.Win32.RegistryKey hkey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(root);
+                using Microsoft.Win32.RegistryKey hkey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(root);
 
                 if (hkey == null)
                 {
@@ -546,7 +546,7 @@ namespace DBConsoleSQLite
             double dwRegResult = 0;
             try
             {
-                Microsoft.Win32.RegistryKey hkey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(root);
+                using Microsoft.Win32.RegistryKey hkey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(root);
 
                 if (hkey == null)
                 {
@@ -576,7 +576,7 @@ namespace DBConsoleSQLite
             bool bRegResult;
             try
             {
-                Microsoft.Win32.RegistryKey hkey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(root);
+                using Microsoft.Win32.RegistryKey hkey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(root);
 
                 if (hkey == null)
                 {
@@ -608,7 +608,7 @@ namespace DBConsoleSQLite
             try
             {
                 // CreateSubKey creates any missing part of the path and opens it writable.
-                Microsoft.Win32.RegistryKey hkey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(root);
+                using Microsoft.Win32.RegistryKey hkey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(root);
 
                 if (hkey == null)
                 {
@@ -633,7 +633,7 @@ namespace DBConsoleSQLite
         {
             try
             {
-                Microsoft.Win32.RegistryKey hkey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(root);
+                using Microsoft.Win32.RegistryKey hkey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(root);
 
                 if (hkey == null)
                 {
@@ -658,7 +658,7 @@ namespace DBConsoleSQLite
         {
             try
             {
-                Microsoft.Win32.RegistryKey hkey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(root);
+                using Microsoft.Win32.RegistryKey hkey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(root);
 
                 if (hkey == null)
                 {
@@ -681,7 +681,7 @@ namespace DBConsoleSQLite
         {
             try
             {
-                Microsoft.Win32.RegistryKey hkey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(root);
+                using Microsoft.Win32.RegistryKey hkey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(root);
 
                 if (hkey == null)
                 {
@@ -707,7 +707,7 @@ namespace DBConsoleSQLite
         {
             try
             {
-                Microsoft.Win32.RegistryKey hkey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(root);
+                using Microsoft.Win32.RegistryKey hkey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(root);
 
                 if (hkey == null)
                 {

@@ -48,7 +48,7 @@ namespace DBConsoleSQLite
             try
             {
                 // Each call replaces the connection field, so Close() reaches only the most
-                // recently created connection.
+                // recently created connection; the queries below close it in their finally block.
                 connection = new SQLiteConnection("Data Source=" + filename + ";Version=3;New=True;Compress=True;");
                 return connection;
             }
@@ -109,8 +109,6 @@ namespace DBConsoleSQLite
                 SQLiteConnection connection = CreateConnection(filename);
                 if (connection != null)
                 {
-                    // The connection stays open after returning; only the one held in the field is
-                    // closed by Close().
                     connection.Open();
                     DataTable response = connection.GetSchema(param);
                     return response;
@@ -121,6 +119,10 @@ namespace DBConsoleSQLite
             {
                 Basis.ErrorMsg("Fehler beim SQL-Befehl\r\n" + e.ToString(), "Hinweis");
                 return null;
+            }
+            finally
+            {
+                Close();
             }
         }
 
@@ -153,6 +155,10 @@ namespace DBConsoleSQLite
                 Basis.ErrorMsg("Fehler beim SQL-Befehl\r\n" + e.ToString(), "Hinweis");
                 return null;
             }
+            finally
+            {
+                Close();
+            }
         }
 
         /*
@@ -167,8 +173,8 @@ namespace DBConsoleSQLite
                 if (connection != null)
                 {
                     connection.Open();
-                    SQLiteCommand command = new SQLiteCommand(sql, connection);
-                    SQLiteDataReader reader = command.ExecuteReader();
+                    using SQLiteCommand command = new SQLiteCommand(sql, connection);
+                    using SQLiteDataReader reader = command.ExecuteReader();
                     DataTable tb = new DataTable("Table");
 
 
@@ -196,16 +202,16 @@ namespace DBConsoleSQLite
                         column.ColumnName = reader.GetName(i);
                         switch (dType)
                         {
-                            case "INTEGER": column.DataType = Type.GetType("System.Int32"); break;
+                            case "INTEGER": column.DataType = Type.GetType("System.Int64"); break;
                             case "LONG": column.DataType = Type.GetType("System.Int64"); break;
                             case "NUMERIC": column.DataType = Type.GetType("System.Decimal"); break;
                             case "TEXT":
                             case "VARCHAR": column.DataType = Type.GetType("System.String"); break;
                             case "REAL": column.DataType = Type.GetType("System.Double"); break;
                             case "DOUBLE": column.DataType = Type.GetType("System.Double"); break;
-                            // For an unknown type a message is shown and the column keeps
-                            // DataColumn's default type, string.
-                            default: Basis.ErrorMsg("Fehlerhafter case-Fall Datatyp(1): " + dType, "Info"); break;
+                            // For an unknown type a message is shown and the column takes any
+                            // value, such as DateTime or byte[].
+                            default: column.DataType = Type.GetType("System.Object"); Basis.ErrorMsg("Fehlerhafter case-Fall Datatyp(1): " + dType, "Info"); break;
                         }
                         tb.Columns.Add(column);
                     }
@@ -244,14 +250,14 @@ namespace DBConsoleSQLite
                                 {
                                     // Values are read with the getter matching the mapped column
                                     // type, so the cell type matches the DataColumn created above.
-                                    case "INTEGER": row[i] = reader.GetInt32(i); break;
+                                    case "INTEGER": row[i] = reader.GetInt64(i); break;
                                     case "LONG": row[i] = reader.GetInt64(i); break;
                                     case "NUMERIC": row[i] = reader.GetDecimal(i); break;
                                     case "TEXT":
                                     case "VARCHAR": row[i] = reader.GetString(i); break;
                                     case "REAL":
                                     case "DOUBLE": row[i] = reader.GetDouble(i); break;
-                                    default: Basis.ErrorMsg("Fehlerhafter case-Fall Datatyp(2): " + dType, "Info"); break;
+                                    default: row[i] = o; break;
                                 }
                             }
                         }
@@ -264,6 +270,10 @@ namespace DBConsoleSQLite
             {
                 Basis.ErrorMsg("Fehler beim SQL-Befehl\r\n" + e.ToString(), "Hinweis");
                 return null;
+            }
+            finally
+            {
+                Close();
             }
         }
 
@@ -279,7 +289,7 @@ namespace DBConsoleSQLite
                 if (connection != null)
                 {
                     connection.Open();
-                    SQLiteCommand command = new SQLiteCommand(sql, connection);
+                    using SQLiteCommand command = new SQLiteCommand(sql, connection);
                     // Returns the number of affected rows. An error also gives 0, the same as a
                     // statement that changed nothing.
                     int back = command.ExecuteNonQuery();
@@ -291,6 +301,10 @@ namespace DBConsoleSQLite
             {
                 Basis.ErrorMsg("Fehler beim SQL-Befehl\r\n" + e.ToString(), "Hinweis");
                 return 0;
+            }
+            finally
+            {
+                Close();
             }
         }
     }
