@@ -225,7 +225,6 @@ namespace DBConsoleSQLite
                         for (int i = 0; i < iFieldCount; i++)
                         {
                             object o = reader.GetValue(i);
-                            Type columnType = o.GetType();
                             // A null value is left as DBNull in the row.
                             if (o == DBNull.Value)
                             {
