@@ -26,12 +26,8 @@ namespace DBConsoleSQLite
             int height = Basis.ReadRegInt(regadr, title + "_Height1");
 
             // Fenster innerhalb des Bildschirms und max-Größe abfangen
-            int maxX = (int)SystemParameters.PrimaryScreenWidth;
-            int maxY = (int)SystemParameters.PrimaryScreenHeight;
-
             // Anzahl wichtig bei Multiscreen
             int MonitorLeft = (int)SystemParameters.VirtualScreenLeft;
-            int MonitorWidth = (int)SystemParameters.VirtualScreenWidth;
             int MonitorHeight = (int)SystemParameters.VirtualScreenHeight;
 
             // The stored values are taken only if top is positive and top minus half the height
