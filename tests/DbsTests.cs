@@ -23,7 +23,6 @@ namespace DBConsoleSQLite.Tests
 
         public void Dispose()
         {
-            dbs.Close();
             Directory.Delete(folder, true);
         }
 

@@ -49,7 +49,6 @@ namespace Example
                 string name = (string)table["TABLE_NAME"];
                 Console.WriteLine(name + ": " + string.Join(", ", dbs.getColumns(name).Rows.Cast<DataRow>().Select(c => (string)c["COLUMN_NAME"])));
             }
-            dbs.Close();
             return 0;
         }
     }
